@@ -10,6 +10,7 @@ namespace StarBoss.Ability
     {
         protected Character _unit;
         private readonly Timer _cooldownTimer = new Timer { AutoReset = false };
+        private readonly System.Threading.SynchronizationContext _context = System.Threading.SynchronizationContext.Current;
         /// <summary>
         /// Milliseconds, as Timer.Interval uses them; 20000 is 20 seconds.
         /// </summary>
@@ -79,13 +80,21 @@ namespace StarBoss.Ability
         }
 
         /// <summary>
-        /// Runs on a thread-pool thread, not Unity's main thread, so IsOnCooldown and its
-        /// PropertyChanged event change there.
+        /// Runs on a thread-pool thread, so IsOnCooldown and its PropertyChanged event change
+        /// through the context the ability was made on (Unity's main thread), or there when it
+        /// was made with none.
         /// </summary>
         private void OnCooldownElapsed(object sender, ElapsedEventArgs e)
         {
             _cooldownTimer.Stop();
-            IsOnCooldown = false;
+            if (_context == null)
+            {
+                IsOnCooldown = false;
+            }
+            else
+            {
+                _context.Post((state) => IsOnCooldown = false, null);
+            }
         }
 
         public bool CanExecute()
