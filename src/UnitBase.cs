@@ -81,9 +81,11 @@ namespace StarBoss
 
         private void OUnitDied(object sender, System.EventArgs e)
         {
+            // Only the dead boss's abilities end: the name stays registered, so a boss summoned
+            // again gets its stages.
             if (sender is Character character && character == _unit)
             {
-                Dispose();
+                Abilities.ForEach((ability) => ability.Dispose());
             }
         }
     }

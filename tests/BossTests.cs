@@ -9,10 +9,8 @@ using Xunit;
 namespace StarBoss.Tests
 {
     /// <summary>
-    /// The plug-in as the loader starts it, driven by the example's commands. Job09 kills the Elder
-    /// and Eikthyr, so it runs last.
+    /// The plug-in as the loader starts it, driven by the example's commands.
     /// </summary>
-    [TestCaseOrderer("StarBoss.Tests.ByName", "Tests")]
     public class BossTests
     {
         private static int Count(string prefab) => World.Count(prefab + "(Clone)");
@@ -205,7 +203,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job09_ABossDeathFiresPendingStagesAndEndsItsHandler()
+        public void Job09_ABossDeathFiresPendingStagesAndEndsItsAbilities()
         {
             var file = WorldFile("9");
             World.Run("world 9");
@@ -224,9 +222,9 @@ namespace StarBoss.Tests
             Assert.False(File.Exists(file));
 
             World.Run("spawn gd_king 0 0");
-            Assert.Empty(UnitEventService.GetCharacterEvents(World.Last));
+            Assert.Equal(2, UnitEventService.GetCharacterEvents(World.Last).Count());
             World.Run("hit 35");
-            Assert.Equal(2, Count("Spawner_GreydwarfNest"));
+            Assert.Equal(3, Count("Spawner_GreydwarfNest"));
 
             World.Run("spawn Eikthyr 50 0");
             World.Run("hit 35");
@@ -234,7 +232,9 @@ namespace StarBoss.Tests
             World.Run("target");
             Assert.Equal(10, World.Last.m_speed);
             World.Run("spawn Eikthyr 50 0");
-            Assert.Empty(UnitEventService.GetCharacterEvents(World.Last));
+            World.Run("hit 35");
+            World.Run("target");
+            Assert.Equal(20, World.Last.m_speed);
         }
     }
 }

@@ -1,30 +1,14 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
 using Xunit;
-using Xunit.Abstractions;
-using Xunit.Sdk;
 
 // The plug-in's patches, events and handlers are static: one test at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace StarBoss.Tests
 {
-    /// <summary>
-    /// Runs a class's tests in the order of their names, so that a test that kills a boss runs
-    /// after those that need it.
-    /// </summary>
-    public class ByName : ITestCaseOrderer
-    {
-        public IEnumerable<T> OrderTestCases<T>(IEnumerable<T> testCases) where T : ITestCase
-        {
-            return testCases.OrderBy((testCase) => testCase.TestMethod.Method.Name, StringComparer.Ordinal);
-        }
-    }
-
     public static class Engine
     {
         /// <summary>
