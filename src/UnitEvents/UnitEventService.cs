@@ -36,7 +36,7 @@ namespace StarBoss.UnitEvents
 		{
 			if(sender is not Character character) { return; }
 			// ToList copies the matches so removing from the list does not break the enumeration.
-			foreach (var item in _unitEvents.Where((ev) => ev.Id.StartsWith(character.GetZDOID().ToString())).ToList())
+			foreach (var item in _unitEvents.Where((ev) => ev.Id.StartsWith($"{character.GetZDOID()},")).ToList())
 			{
 				_unitEvents.Remove(item);
 				Logger.Log($"Removed event with id:{item.Id} for dead unit {character.name}");
@@ -50,9 +50,8 @@ namespace StarBoss.UnitEvents
         /// <returns>Empty if none are found</returns>
         public static IEnumerable<UnitEvent> GetCharacterEvents(Character character)
 		{
-            // Lazy query: it reflects the list at enumeration time, and a prefix match could also
-            // catch ids starting with a longer ZDO id.
-            return _unitEvents.Where((e) => e.Id.StartsWith(character.GetZDOID().ToString()));
+            // Lazy query: it reflects the list at enumeration time.
+            return _unitEvents.Where((e) => e.Id.StartsWith($"{character.GetZDOID()},"));
 		}
 
 		/// <summary>
