@@ -1,3 +1,4 @@
+using System.Threading;
 using System.Threading.Tasks;
 using Example;
 using StarBoss.Ability;
@@ -19,9 +20,11 @@ namespace StarBoss.Tests
         public void Job10_SpawnAbilitySpawnsEachTimeItsCooldownEnds()
         {
             var ability = new SpawnAbility(Unit()) { PrefabName = "Skeleton", Count = 2, Cooldown = 500 };
-            World.Run("wait 750");
+            Thread.Sleep(750);
+            Assert.Equal(0, World.Count("Skeleton(Clone)"));
+            World.Run("wait 50");
             Assert.Equal(2, World.Count("Skeleton(Clone)"));
-            World.Run("wait 500");
+            World.Run("wait 750");
             Assert.Equal(4, World.Count("Skeleton(Clone)"));
             ability.Dispose();
             Assert.All(ZNetScene.instance.m_instances.FindAll((view) => view.name == "Skeleton(Clone)"), (view) => Assert.Equal(0, view.transform.position.magnitude));
