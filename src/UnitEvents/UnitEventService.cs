@@ -36,7 +36,7 @@ namespace StarBoss.UnitEvents
 		{
 			if(sender is not Character character) { return; }
 			// ToList copies the matches so removing from the list does not break the enumeration.
-			foreach (var item in _unitEvents.Where((ev) => ev.Id.StartsWith($"{character.GetZDOID()},")).ToList())
+			foreach (var item in GetCharacterEvents(character).ToList())
 			{
 				_unitEvents.Remove(item);
 				Logger.Log($"Removed event with id:{item.Id} for dead unit {character.name}");
