@@ -75,7 +75,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(prefab, raidPoint, Quaternion.identity);
 				}
 			}
@@ -90,7 +90,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
 				}
 			}
@@ -106,7 +106,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
 				}
 			}

@@ -60,7 +60,7 @@ namespace StarBoss
 			{
 				for(int i=0;i< playersInRange;i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(prefab, raidPoint, Quaternion.identity);
 				}
 			}

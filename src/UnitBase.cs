@@ -47,7 +47,7 @@ namespace StarBoss
             // These static handlers are never unsubscribed, so the instance stays alive for the
             // whole session.
             UnitAwakedPatch.UnitAwaked += OnUnitAwaked;
-            UnitDiedPatch.UnitDied += OUnitDied;
+            UnitDiedPatch.UnitDied += OnUnitDied;
         }
 
         public void Dispose()
@@ -79,7 +79,7 @@ namespace StarBoss
             }
         }
 
-        private void OUnitDied(object sender, System.EventArgs e)
+        private void OnUnitDied(object sender, System.EventArgs e)
         {
             // Only the dead boss's abilities end: the name stays registered, so a boss summoned
             // again gets its stages.

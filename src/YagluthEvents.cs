@@ -79,7 +79,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
 				}
 			}
@@ -96,7 +96,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
 				}
 			}
@@ -107,7 +107,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeleton, raidPoint, Quaternion.identity);
 				}
 			}
@@ -124,7 +124,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
 				}
 			}
@@ -134,7 +134,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeleton, raidPoint, Quaternion.identity);
 				}
 			}
@@ -144,7 +144,7 @@ namespace StarBoss
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
-					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRaidus(_unit.transform.position, 30f);
+					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
 					UnityEngine.Object.Instantiate(skeletonPoison, raidPoint, Quaternion.identity);
 				}
 			}

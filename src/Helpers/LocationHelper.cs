@@ -5,7 +5,7 @@ namespace StarBoss.Helpers
 {
     public static class LocationHelper
     {
-        public static Vector3 GetRandomLocationAroundPointWithinRaidus(Vector3 point, float radius)
+        public static Vector3 GetRandomLocationAroundPointWithinRadius(Vector3 point, float radius)
         {
             // A point uniformly inside a circle of the given radius on the XZ plane around the
             // point.

@@ -40,7 +40,7 @@ namespace StarBoss.UnitEvents
 			if (triggers.HasFlag(EventTriggers.OnDamaged))
 			{
 				Logger.Log($"Event {id} listening to OnDamaged for {_unit.name}");
-				UnitTakesDamagePatch.UnitDamaged += OnUnitDamagedAsync;
+				UnitTakesDamagePatch.UnitDamaged += OnUnitDamaged;
 			}
 
 			//just to be safe, let's remove for every event possible
@@ -63,19 +63,19 @@ namespace StarBoss.UnitEvents
 			// its conditions already hold.
 			if (sender is not Character character ||_unit != character) { return; }
 
-			UnitTakesDamagePatch.UnitDamaged -= OnUnitDamagedAsync;
-			ExecuteAsync(null, true);
+			UnitTakesDamagePatch.UnitDamaged -= OnUnitDamaged;
+			Execute(null, true);
 			UnitDiedPatch.UnitDied -= OnUnitDied;
 		}
 
-		private void OnUnitDamagedAsync(object sender, UnitDamagedEventArgs e)
+		private void OnUnitDamaged(object sender, UnitDamagedEventArgs e)
 		{
 			if (sender is not Character character || _unit != character) { return; }
 
-			ExecuteAsync(e.Attacker);
+			Execute(e.Attacker);
 		}
 
-		private bool ExecuteAsync(Character character, bool checkConditions = true)
+		private bool Execute(Character character, bool checkConditions = true)
 		{
 			Logger.Log($"Attempt to execute Stage{Id} for {_unit.name}");
 			if (Completed)
@@ -112,7 +112,7 @@ namespace StarBoss.UnitEvents
 
 		public void Dispose()
 		{
-			UnitTakesDamagePatch.UnitDamaged -= OnUnitDamagedAsync;
+			UnitTakesDamagePatch.UnitDamaged -= OnUnitDamaged;
 		}
 	}
 }
