@@ -83,31 +83,31 @@ namespace StarBoss
 
 		private void Event2Action(Character attacker)
 		{
-			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Hatchling");
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2; ;
+			var hatchling = ZNetScene.instance.GetPrefab("Hatchling");
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
 
-			if (skeletonNoArcher != null)
+			if (hatchling != null)
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
 					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
-					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
+					UnityEngine.Object.Instantiate(hatchling, raidPoint, Quaternion.identity);
 				}
 			}
 		}
 
 		private void Event3Action(Character attacker)
 		{
-			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Hatchling");
+			var hatchling = ZNetScene.instance.GetPrefab("Hatchling");
 			// Three per player: with 4 players, 12 hatchlings.
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 3; ;
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 3;
 
-			if (skeletonNoArcher != null)
+			if (hatchling != null)
 			{
 				for (int i = 0; i < playersInRange; i++)
 				{
 					var raidPoint = LocationHelper.GetRandomLocationAroundPointWithinRadius(_unit.transform.position, 30f);
-					UnityEngine.Object.Instantiate(skeletonNoArcher, raidPoint, Quaternion.identity);
+					UnityEngine.Object.Instantiate(hatchling, raidPoint, Quaternion.identity);
 				}
 			}
 		}

@@ -90,7 +90,7 @@ namespace StarBoss
 		/// </summary>
 		private void Event2Action(Character attacker)
 		{
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2; ;
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
 			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Skeleton_NoArcher");
 			if (skeletonNoArcher != null)
 			{
@@ -118,7 +118,7 @@ namespace StarBoss
 		/// </summary>
 		private void Event3Action(Character attacker)
 		{
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2; ;
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
 			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Skeleton_NoArcher");
 			if (skeletonNoArcher != null)
 			{
