@@ -40,7 +40,6 @@ namespace StarBoss.Ability
 
         private bool Spawn(string prefabName, int count, Vector3 position)
         {
-            var location = TargetPoint;
             // Checks the Count property, not the count argument; zero or a blank name spawns
             // nothing and returns false.
             if (Count < 1 || string.IsNullOrWhiteSpace(prefabName)) return false;

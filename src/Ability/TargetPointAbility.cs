@@ -19,7 +19,6 @@ namespace StarBoss.Ability
         /// </summary>
         public override Task<bool> Execute()
         {
-            var location = TargetPoint;
             return CanExecute()
                 ? base.Execute()
                 : Task.FromResult(false);

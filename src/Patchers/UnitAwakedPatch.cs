@@ -33,8 +33,6 @@ namespace StarBoss.Patchers
         public UnitAwakedEventArgs(Character character)
         {
             IsOwner = true;
-            var netView = character.GetComponent<ZNetView>();
-            IsOwner = true;
             // Stored without the clone suffix to match UnitBase.Name.
             Name = character.name.RemoveCloned();
             Logger.Log($"Player.m_localPlayer {Player.m_localPlayer?.name}");
