@@ -12,7 +12,7 @@ namespace StarBoss
 	/// </summary>
 	public class DragonEvents : UnitBase
 	{
-		public DragonEvents() : base("Dragon")
+		public DragonEvents() : base(Constants.Bosses.Dragon)
 		{
 		}
 
@@ -68,8 +68,8 @@ namespace StarBoss
 		/// </summary>
 		private void Event1Action(Character attacker)
 		{
-			var prefab = ZNetScene.instance.GetPrefab("Hatchling");
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f);
+			var prefab = ZNetScene.instance.GetPrefab(Constants.Units.Drake);
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius);
 
 			if (prefab != null)
 			{
@@ -83,8 +83,8 @@ namespace StarBoss
 
 		private void Event2Action(Character attacker)
 		{
-			var hatchling = ZNetScene.instance.GetPrefab("Hatchling");
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
+			var hatchling = ZNetScene.instance.GetPrefab(Constants.Units.Drake);
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius) * 2;
 
 			if (hatchling != null)
 			{
@@ -98,9 +98,9 @@ namespace StarBoss
 
 		private void Event3Action(Character attacker)
 		{
-			var hatchling = ZNetScene.instance.GetPrefab("Hatchling");
+			var hatchling = ZNetScene.instance.GetPrefab(Constants.Units.Drake);
 			// Three per player: with 4 players, 12 hatchlings.
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 3;
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius) * 3;
 
 			if (hatchling != null)
 			{

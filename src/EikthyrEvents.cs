@@ -12,7 +12,7 @@ namespace StarBoss
     public class EikthyrEvents : UnitBase
     {
         private ChargeAbility _chargeAbility;
-        public EikthyrEvents() : base("Eikthyr")
+        public EikthyrEvents() : base(Constants.Bosses.Eikthyr)
         {
         }
 

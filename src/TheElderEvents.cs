@@ -11,7 +11,7 @@ namespace StarBoss
 	/// </summary>
 	public class TheElderEvents : UnitBase
 	{
-		public TheElderEvents() : base("gd_king")
+		public TheElderEvents() : base(Constants.Bosses.TheElder)
 		{
 		}
 
@@ -53,8 +53,8 @@ namespace StarBoss
 		/// </summary>
 		private void EventAction(Character attacker)
 		{
-			var prefab = ZNetScene.instance.GetPrefab("Spawner_GreydwarfNest");
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f);
+			var prefab = ZNetScene.instance.GetPrefab(Constants.Units.GreydwarfNest);
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius);
 
 			if(prefab != null)
 			{

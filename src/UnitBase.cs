@@ -15,12 +15,12 @@ namespace StarBoss
     {
         public static string AppendCloned(this string name)
         {
-            return name + "(Clone)";
+            return name + Constants.ClonedPrefab;
         }
 
         public static string RemoveCloned(this string name)
         {
-            return name.Replace("(Clone)", "");
+            return name.Replace(Constants.ClonedPrefab, "");
         }
     }
 

@@ -11,7 +11,7 @@ namespace StarBoss
 	/// </summary>
 	public class YagluthEvents : UnitBase
 	{
-		public YagluthEvents() : base("GoblinKing")
+		public YagluthEvents() : base(Constants.Bosses.Yagluth)
 		{
 		}
 
@@ -71,9 +71,9 @@ namespace StarBoss
 		/// </summary>
 		private void Event1Action(Character attacker)
 		{
-			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Skeleton_NoArcher");
+			var skeletonNoArcher = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonWarrior);
 			// With no players in range the count is zero and nothing spawns.
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius) * 2;
 
 			if (skeletonNoArcher != null)
 			{
@@ -90,8 +90,8 @@ namespace StarBoss
 		/// </summary>
 		private void Event2Action(Character attacker)
 		{
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
-			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Skeleton_NoArcher");
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius) * 2;
+			var skeletonNoArcher = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonWarrior);
 			if (skeletonNoArcher != null)
 			{
 				for (int i = 0; i < playersInRange; i++)
@@ -102,7 +102,7 @@ namespace StarBoss
 			}
 
 			// Each prefab is null-checked on its own, so a missing prefab skips only its own wave.
-			var skeleton = ZNetScene.instance.GetPrefab("Skeleton");
+			var skeleton = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonArcher);
 			if (skeleton != null)
 			{
 				for (int i = 0; i < playersInRange; i++)
@@ -118,8 +118,8 @@ namespace StarBoss
 		/// </summary>
 		private void Event3Action(Character attacker)
 		{
-			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, 200f) * 2;
-			var skeletonNoArcher = ZNetScene.instance.GetPrefab("Skeleton_NoArcher");
+			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius) * 2;
+			var skeletonNoArcher = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonWarrior);
 			if (skeletonNoArcher != null)
 			{
 				for (int i = 0; i < playersInRange; i++)
@@ -129,7 +129,7 @@ namespace StarBoss
 				}
 			}
 
-			var skeleton = ZNetScene.instance.GetPrefab("Skeleton");
+			var skeleton = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonArcher);
 			if (skeleton != null)
 			{
 				for (int i = 0; i < playersInRange; i++)
@@ -139,7 +139,7 @@ namespace StarBoss
 				}
 			}
 
-			var skeletonPoison = ZNetScene.instance.GetPrefab("Skeleton_Poison");
+			var skeletonPoison = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonPoison);
 			if (skeletonPoison != null)
 			{
 				for (int i = 0; i < playersInRange; i++)

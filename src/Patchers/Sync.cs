@@ -13,7 +13,7 @@ namespace StarBoss.Patchers
     {
 		private static bool Prefix(MessageHud.MessageType type, string text)
 		{
-			if(text.StartsWith("EventCompleted>"))
+			if(text.StartsWith(Constants.EventCompletedPrefix))
 			{
 				// The text after '>' is the full event id, which is a ZDO id and stage number.
 				var id = text.Split(new char[] { '>' }).Last();

@@ -97,7 +97,7 @@ namespace StarBoss.UnitEvents
 			{
 				Completed = true;
 				// Other clients pick this message up in Sync and mark the same id completed.
-				MessageHud.instance.MessageAll(MessageHud.MessageType.Center, $"EventCompleted>{Id}");
+				MessageHud.instance.MessageAll(MessageHud.MessageType.Center, $"{Constants.EventCompletedPrefix}{Id}");
 				Dispose();
 			}
 
