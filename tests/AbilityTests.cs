@@ -17,7 +17,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job10_SpawnAbilitySpawnsEachTimeItsCooldownEnds()
+        public void SpawnAbilitySpawnsEachTimeItsCooldownEnds()
         {
             var ability = new SpawnAbility(Unit()) { PrefabName = "Skeleton", Count = 2, Cooldown = 500 };
             Thread.Sleep(750);
@@ -31,7 +31,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public async Task Job10_CooldownRules()
+        public async Task CooldownRules()
         {
             var unit = Unit();
             var disabled = new BaseAbility(unit, false, true);
@@ -52,7 +52,7 @@ namespace StarBoss.Tests
         [Theory]
         [InlineData("Skeleton", 0)]
         [InlineData("NoSuchPrefab", 2)]
-        public async Task Job10_SpawnAbilitySpawnsNothingWithAnUnknownPrefabOrNoCount(string prefab, int count)
+        public async Task SpawnAbilitySpawnsNothingWithAnUnknownPrefabOrNoCount(string prefab, int count)
         {
             var ability = new SpawnAbility(Unit(), true, false) { PrefabName = prefab, Count = count };
             Assert.False(await ability.Execute());

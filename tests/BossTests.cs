@@ -23,7 +23,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job01_StartPatchesTheGameAndCreatesTheFourBosses()
+        public void StartPatchesTheGameAndCreatesTheFourBosses()
         {
             World.Start();
 
@@ -35,7 +35,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job02_ARegisteredBossGetsItsStagesWhenItAwakes()
+        public void ARegisteredBossGetsItsStagesWhenItAwakes()
         {
             World.Run("world 2");
             World.Run("spawn Hatchling 0 0");
@@ -46,7 +46,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job03_EikthyrBelowSeventyPercentChargesItsTarget()
+        public void EikthyrBelowSeventyPercentChargesItsTarget()
         {
             World.Run("world 3");
             World.Run("spawn Eikthyr 0 0");
@@ -70,7 +70,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job03_EikthyrsStageRunsOnEveryHitBelowSeventyPercent()
+        public void EikthyrsStageRunsOnEveryHitBelowSeventyPercent()
         {
             World.Run("world 31");
             World.Run("player 10 0");
@@ -95,7 +95,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job04_TheElderPlacesANestPerPlayerAtSeventyAndThirtyPercent()
+        public void TheElderPlacesANestPerPlayerAtSeventyAndThirtyPercent()
         {
             World.Run("world 4");
             World.Run("player 0 0");
@@ -119,7 +119,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job05_TheDragonSummonsOneTwoThenThreeHatchlingsPerPlayer()
+        public void TheDragonSummonsOneTwoThenThreeHatchlingsPerPlayer()
         {
             World.Run("world 5");
             World.Run("player 0 0");
@@ -134,7 +134,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job05_WithNoPlayerInRangeOneIsCounted()
+        public void WithNoPlayerInRangeOneIsCounted()
         {
             World.Run("world 51");
             World.Run("player 500 0");
@@ -144,7 +144,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job06_GoblinKingSummonsTwoPerPlayerOfOneTwoThenThreeSkeletonKinds()
+        public void GoblinKingSummonsTwoPerPlayerOfOneTwoThenThreeSkeletonKinds()
         {
             World.Run("world 6");
             World.Run("player 0 0");
@@ -159,7 +159,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job07_CompletionsAreSentToPeersAndNotShown()
+        public void CompletionsAreSentToPeersAndNotShown()
         {
             var file = WorldFile("7");
             World.Run("world 7");
@@ -183,7 +183,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job08_ASavedWorldDoesNotRepeatCompletedStages()
+        public void ASavedWorldDoesNotRepeatCompletedStages()
         {
             var file = WorldFile("8");
             World.Run("world 8");
@@ -203,7 +203,7 @@ namespace StarBoss.Tests
         }
 
         [Fact]
-        public void Job09_ABossDeathFiresPendingStagesAndEndsItsAbilities()
+        public void ABossDeathFiresPendingStagesAndEndsItsAbilities()
         {
             var file = WorldFile("9");
             World.Run("world 9");
