@@ -72,7 +72,7 @@ namespace StarBoss
 		private void Event1Action(Character attacker)
 		{
 			var skeletonNoArcher = ZNetScene.instance.GetPrefab(Constants.Units.SkeletonWarrior);
-			// With no players in range the count is zero and nothing spawns.
+			// With no players in range one is still counted, so two spawn.
 			var playersInRange = PlayersHelper.GetPlayersInRange(_unit.transform.position, Constants.DifficultyRadius) * 2;
 
 			if (skeletonNoArcher != null)
